@@ -78,13 +78,10 @@ namespace taldario.HotFolder.Settings
             data.SetValue(path + @"HotFolderConfigs\numClasses", HotFolderConfigs.Count.ToString());
         }
 
-        /// <summary>
-        /// The path argument is ignored; the store is always filled from the root.
-        /// </summary>
         public DataStorage.Data StoreValues(string path = "")
         {
             DataStorage.Data data = DataStorage.Data.CreateDataStorage();
-            this.StoreValues(data, "");
+            this.StoreValues(data, path);
             return data;
         }
 

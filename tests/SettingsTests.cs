@@ -117,6 +117,17 @@ namespace SettingsTests
         }
 
         [Fact]
+        public void SettingsStoredUnderAPathReadBackFromIt()
+        {
+            Data data = Sample().StoreValues(@"Backup\");
+
+            Settings settings = new Settings();
+            settings.ReadValues(data, @"Backup\");
+
+            Assert.True(settings.Equals(Sample()));
+        }
+
+        [Fact]
         public void FailingStorageGivesFalse()
         {
             MemoryStorage storage = new MemoryStorage() { Fail = true };
