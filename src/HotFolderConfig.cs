@@ -49,14 +49,14 @@ namespace HotFolder.Settings
             FilterOption resultFilterOption;
             // Each field is read on its own, so one missing or broken key only resets that field
             // to its default and leaves the rest loaded.
-            FileMover resultFileMover, resultUnprintableFileMover;
+            FileMover resultSourceFileMover, resultUnprintableFileMover;
             try
             {
                 // If the count key is missing or not a number, the parse throws and no filters are
                 // read. A missing single entry is skipped, so the list can end up shorter than the
                 // count.
-                int resultFilterClassesCount = int.Parse(data.GetValue(path + @"Filter\numClasses"));
-                for (int i = 0; i < resultFilterClassesCount; i++)
+                int resultFilterCount = int.Parse(data.GetValue(path + @"Filter\numClasses"));
+                for (int i = 0; i < resultFilterCount; i++)
                 {
                     try
                     {
@@ -110,7 +110,7 @@ namespace HotFolder.Settings
 
             // sourceFileMover
             this.SourceFileMover = (System.Enum.TryParse(data.GetValue(path + "SourceFileMover"),
-            out resultFileMover)) ? resultFileMover : FileMover.Subfolder;
+            out resultSourceFileMover)) ? resultSourceFileMover : FileMover.Subfolder;
 
             // sourceFilesPath
             try

@@ -55,9 +55,9 @@ namespace taldario.HotFolder.Settings
                 int resultHotFolderConfigsCount = int.Parse(data.GetValue(path + @"HotFolderConfigs\numClasses"));
                 for (int i = 0; i < resultHotFolderConfigsCount; i++)
                 {
-                    HotFolderConfig resultHotFolderConfigs = new HotFolderConfig();
-                    resultHotFolderConfigs.ReadValues(data, path + @"HotFolderConfigs\" + i + @"\");
-                    this.HotFolderConfigs.Add(resultHotFolderConfigs);
+                    HotFolderConfig resultHotFolderConfig = new HotFolderConfig();
+                    resultHotFolderConfig.ReadValues(data, path + @"HotFolderConfigs\" + i + @"\");
+                    this.HotFolderConfigs.Add(resultHotFolderConfig);
                 }
             }
             catch
@@ -115,9 +115,9 @@ namespace taldario.HotFolder.Settings
             if (this.HotFolderConfigs.Count != s.HotFolderConfigs.Count) return false;
             // Folder order counts: the same folders in a different order make the settings
             // unequal.
-            for (int ii = 0; ii < this.HotFolderConfigs.Count; ii++)
+            for (int i = 0; i < this.HotFolderConfigs.Count; i++)
             {
-                if (this.HotFolderConfigs[ii].Equals(s.HotFolderConfigs[ii]) == false) return false;
+                if (this.HotFolderConfigs[i].Equals(s.HotFolderConfigs[i]) == false) return false;
             }
 
 
