@@ -1,4 +1,5 @@
 using taldario.DataStorage;
+using taldario.HotFolder.Settings;
 using System.Globalization;
 
 namespace taldario.HotFolder.Settings
@@ -40,11 +41,11 @@ namespace HotFolder.Settings
             }
 
             // loggingLevel
-            taldario.HotFolder.Settings.LoggingLevel parsedLoggingLevel;
+            LoggingLevel parsedLoggingLevel;
             // Enum.TryParse also accepts a number string, so a stored "2" reads as Info; anything
             // unparsable gives Info.
             LoggingLevel = (System.Enum.TryParse(data.GetValue(path + "LoggingLevel"),
-            out parsedLoggingLevel)) ? parsedLoggingLevel : taldario.HotFolder.Settings.LoggingLevel.Info;
+            out parsedLoggingLevel)) ? parsedLoggingLevel : LoggingLevel.Info;
 
             // settingsVersion
             int resultSettingsVersion;
@@ -106,7 +107,7 @@ namespace HotFolder.Settings
 
         public string Language { get; set; } = "English";
 
-        public taldario.HotFolder.Settings.LoggingLevel LoggingLevel { get; set; } = taldario.HotFolder.Settings.LoggingLevel.Info;
+        public LoggingLevel LoggingLevel { get; set; } = LoggingLevel.Info;
 
         public int SettingsVersion { get; set; } = 1;
 

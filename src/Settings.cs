@@ -15,7 +15,7 @@ namespace taldario.HotFolder.Settings
         /// Reads into this instance, so folders already in the list stay and the loaded ones are
         /// added after them. Any failure gives false, and any values already read stay in place.
         /// </summary>
-        public bool LoadData(taldario.DataStorage.Storage.IStorage storage)
+        public bool LoadData(DataStorage.Storage.IStorage storage)
         {
             try
             {
